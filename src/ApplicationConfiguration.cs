@@ -1,0 +1,14 @@
+namespace Calbezo.Apps.Tools.PowerSourceAutoBrightness;
+
+internal static class ApplicationConfiguration
+{
+  /// <summary>
+  /// Must run before any window is created.
+  /// </summary>
+  public static void Initialize()
+  {
+    Application.EnableVisualStyles();
+    Application.SetCompatibleTextRenderingDefault(false);
+    Application.SetHighDpiMode(HighDpiMode.SystemAware);
+  }
+}
