@@ -79,6 +79,7 @@ public partial class MainForm : Form
     try
     {
       // Runs on every close, including a double click on the tray icon.
+      this.notifyIcon.Visible = false;
       ScreenBrightness.SetBrightness(this._initialLevel);
 
       // SystemEvents keeps handlers in static state, so they must be detached here.
@@ -119,7 +120,7 @@ public partial class MainForm : Form
     // notifyIcon
     // 
     this.notifyIcon.Icon = (Icon)resources.GetObject("notifyIcon.Icon")!;
-    this.notifyIcon.Text = "PowerSourceAutoBrightness\r\n ⦿ Click once to toogle the brightness level\r\n ⦿⦿ Double click to close";
+    this.notifyIcon.Text = "PowerSourceAutoBrightness\r\n ⦿ Click: toogle\r\n ⦿⦿ Double: close";
     // 
     // MainForm
     // 
