@@ -24,8 +24,8 @@ public static class ScreenBrightness
     ManagementScope scope = new ManagementScope(@"root\WMI");
     SelectQuery query = new SelectQuery("WmiMonitorBrightness");
 
-    ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
-    ManagementObjectCollection collection = searcher.Get();
+    using ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
+    using ManagementObjectCollection collection = searcher.Get();
 
     // Stays 0 when no monitor reports a brightness; only the first monitor is read.
     byte result = 0;
@@ -33,30 +33,24 @@ public static class ScreenBrightness
       if (enumerator.MoveNext())
         result = (byte)enumerator.Current.GetPropertyValue("CurrentBrightness");
 
-    collection.Dispose();
-    searcher.Dispose();
-
     // WMI reports a percent; 50 becomes 127 after truncation.
     return (byte)(result * 255 / 100f);
   }
 
   public static void SetBrightness(byte targetBrightness)
   {
-    // Maps 0–255 to the 0–100 percent that WMI expects; 255 gives 100, 128 gives 50.
-    targetBrightness = (byte)(targetBrightness * 100f / 255f);
+    // Maps 0–255 to the 0–100 percent that WMI expects, rounded; 255 gives 100, 128 and 127 give 50.
+    targetBrightness = (byte)Math.Round(targetBrightness * 100f / 255f);
 
     ManagementScope scope = new ManagementScope(@"root\WMI");
     SelectQuery query = new SelectQuery("WmiMonitorBrightnessMethods");
 
-    ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
-    ManagementObjectCollection collection = searcher.Get();
+    using ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
+    using ManagementObjectCollection collection = searcher.Get();
 
     // Only the first monitor instance is set.
     using (ManagementObjectCollection.ManagementObjectEnumerator enumerator = collection.GetEnumerator())
       if (enumerator.MoveNext())
         ((ManagementObject)enumerator.Current).InvokeMethod("WmiSetBrightness", new Object[] { UInt32.MaxValue, targetBrightness });
-
-    collection.Dispose();
-    searcher.Dispose();
   }
 }
