@@ -8,9 +8,9 @@ public partial class MainForm : Form
 {
   /// <summary>
   /// Brightness found at startup, on the 0–255 scale, which is written back when the window handle
-  /// is destroyed.
+  /// is destroyed; null while it has not been read.
   /// </summary>
-  private byte _initialLevel = 0;
+  private byte? _initialLevel = null;
 
   public MainForm()
   {
@@ -80,7 +80,7 @@ public partial class MainForm : Form
     {
       // Runs on every close, including a double click on the tray icon.
       this.notifyIcon.Visible = false;
-      ScreenBrightness.SetBrightness(this._initialLevel);
+      if (this._initialLevel.HasValue) ScreenBrightness.SetBrightness(this._initialLevel.Value);
 
       // SystemEvents keeps handlers in static state, so they must be detached here.
       SystemEvents.PowerModeChanged -= new PowerModeChangedEventHandler(this._systemEvents_PowerModeChanged);
